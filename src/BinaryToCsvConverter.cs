@@ -105,7 +105,7 @@ public class BinaryToCsvConverter
                     outPutFileContent = new StringBuilder();
                     //Padding marker
                     var binFileStartMarker = inputStream.ReadBytes(4);
-                    if (binFileStartMarker == Start_Marker)
+                    if (!binFileStartMarker.SequenceEqual(Start_Marker))
                     {
                         Debug.Log("Start marker not matching");
                         return FileConversionStatus.Error;

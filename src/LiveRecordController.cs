@@ -45,7 +45,7 @@ public class LiveRecordController : MonoBehaviour
     {
         // Ends the recording once the device drops, so the readings gathered so far are written to
         // disk instead of staying only in memory.
-        if (mIsRecording && (Device.BluetoothState == BluetoothState.Disconnected))
+        if (mIsRecording && (Device.BluetoothState == BluetoothLeDeviceState.Disconnected))
         {
             StopRecording();
         }

@@ -24,6 +24,7 @@ namespace Assets.Model
         //Combined Short Term and Long Term
         CheckingIfSteRunning,
         ReadingSteConfiguration,
-        UpdatingSteConfiguration
+        UpdatingSteConfiguration,
+        Off
     }
 }

@@ -5,12 +5,8 @@ using UnityEngine.UI;
 
 namespace Assets.Utils
 {
-    public class ViewHelpers
+    public static class ViewHelpers
     {
-        public ViewHelpers()
-        {
-        }
-
         public static void RefreshTextToTriggerRendering(MonoBehaviour parent)
         {
             Text[] captions = parent.GetComponentsInChildren<Text>(true);
@@ -22,7 +18,7 @@ namespace Assets.Utils
             }
         }
 
-        public static string ConvertRgbToHex(UnityEngine.Color32 color)
+        public static string ConvertRgbToHex(this UnityEngine.Color32 color)
         {
             // Gives six upper-case hex digits with no '#' and no alpha, e.g. (255, 128, 0) gives
             // "FF8000".

@@ -1,4 +1,3 @@
-using Assets.Fwk;
 using Assets.Model;
 
 namespace Assets.Presentation.Controllers {

@@ -70,6 +70,7 @@ namespace Assets.Presentation.Controllers
             _controllers.Add(new ManometerGaugeController(_bluetoothDevice));
             _controllers.Add(new MagnetometerGaugeController(_bluetoothDevice, _gaugeSprites));
             _controllers.Add(new AccelerometerGaugeController(_bluetoothDevice));
+            _controllers.Add(new ElectricCurrentGaugeController(_bluetoothDevice as Xdk, _gaugeSprites));
 
             // Sprites for the Battery
             var sprites = Resources.LoadAll<Sprite>("Sprites/battery_icon");

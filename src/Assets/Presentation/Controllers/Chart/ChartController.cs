@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
@@ -187,7 +186,7 @@ namespace Assets.Presentation.Controllers.Chart
         /// </summary>
         public void EnableSensor(string sensor)
         {
-            toggleSensor(sensor, forceDisabled: false);
+            toggleSensor(sensor, forceEnabled: true);
         }
 
         private void toggleSensor(string sensor, bool forceDisabled = false, bool forceEnabled = false)
@@ -237,10 +236,9 @@ namespace Assets.Presentation.Controllers.Chart
             foreach (var chart in charts)
             {
                 // The flag holds "currently enabled", so without a force flag each series flips
-                // its state. forceEnabled cannot win over an enabled series, because the first
-                // branch catches it.
+                // its state; a force flag sets it.
                 var disable = _dataSource.IsSensorEnabled(chart);
-                if (disable || forceDisabled)
+                if ((disable && !forceEnabled) || forceDisabled)
                 {
                     disableChart(chart);
                 }
@@ -417,7 +415,10 @@ namespace Assets.Presentation.Controllers.Chart
 
             if (!IsAcceleroMeterSelected())
             {
-                disableChart(ChartSensorType.Accelerometer);
+                for (var axis = ChartSensorType.AccelerometerX; axis <= ChartSensorType.AccelerometerVarianceZ; axis++)
+                {
+                    disableChart(axis);
+                }
             }
             if (!IsMagnetoMeterSelected())
             {
@@ -437,7 +438,10 @@ namespace Assets.Presentation.Controllers.Chart
                 }
                 if (!device.IsGyroScopeSelected)
                 {
-                    disableChart(ChartSensorType.Gyro);
+                    for (var axis = ChartSensorType.GyroX; axis <= ChartSensorType.GyroZ; axis++)
+                    {
+                        disableChart(axis);
+                    }
                 }
 
             }

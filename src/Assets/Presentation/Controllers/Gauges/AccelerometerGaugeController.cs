@@ -1,4 +1,3 @@
-using Assets.Core.SensorReadings.Xdk.Asn1.Base;
 using Assets.Model;
 using Assets.Utils;
 using UnityEngine.UI;

@@ -1,0 +1,7 @@
+namespace Assets.Model
+{
+    public class ThresholdViolations
+    {
+        public bool IsAccelerometerViolated { get; set; }
+    }
+}

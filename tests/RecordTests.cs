@@ -1,0 +1,33 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class RecordTests
+    {
+        [Fact]
+        public void RecordingSavesXmlAndMailConvertsTheNewestToCsv()
+        {
+            using (var app = new App("SCD").Connect())
+            {
+                Assert.Contains("Toast: Could not find csv file", app.Run("LiveRecordController.SendMail", "show"));
+
+                Assert.Contains("StopRecordImage/Text: Stop recording", app.Run("LiveRecordController.OnClickStartStopRecord RecordButton", "frames 10", "show"));
+                app.Run("LiveRecordController.OnClickStartStopRecord RecordButton");
+                var xml = Directory.GetFiles(app.Data, "SCD_Rec_SCD_Board_*_UTC.xml").Single();
+                Assert.Contains("Toast: xml log file saved at " + xml, app.Screen);
+                var samples = XDocument.Load(xml).Root.Elements("ScdSensorData").ToList();
+                Assert.True(samples.Count >= 10);
+                Assert.All(samples, s => Assert.NotEqual("nil", s.Element("AccelerometerVarianceX").Value));
+
+                var csv = Path.ChangeExtension(xml, ".csv");
+                Assert.Contains("Mail: new message with attachment " + csv, app.Run("LiveRecordController.SendMail"));
+                var lines = File.ReadAllLines(csv);
+                Assert.Equal("Timestamp,AccelerometerX,AccelerometerY,AccelerometerZ,AccelerometerVarianceX,AccelerometerVarianceY,AccelerometerVarianceZ,Light,Temperature,Magnetometer,", lines[0]);
+                Assert.Equal(samples.Count + 1, lines.Length);
+            }
+        }
+    }
+}

@@ -117,11 +117,14 @@ namespace Tests
         }
 
         [Fact]
-        public void LogScreenAsksForAConnectionFirst()
+        public void LogScreenClosesOnDisconnectAndThenAsksForAConnection()
         {
             using (var app = new App("SCD").Connect())
             {
-                Assert.Contains("Toast: Please connect to a device first.", app.Run("bluetooth off", "LogController.OnShowLogScreen", "show"));
+                app.Run("LogController.OnShowLogScreen", "LogController.OnLogButtonClick LogButton", "bluetooth off");
+                Assert.False(app.Get<LogController>().IsEnabled);
+                Assert.False(GameObject.Find("LogDialog").transform.Find("StartLogWarningPanel").gameObject.activeSelf);
+                Assert.Contains("Toast: Please connect to a device first.", app.Run("LogController.OnShowLogScreen", "show"));
                 Assert.False(app.Get<LogController>().IsEnabled);
             }
         }
@@ -140,7 +143,7 @@ namespace Tests
                 Assert.True(GameObject.Find("ProgressValueImage").transform.localScale.x > 0);
 
                 var printed = app.Run("frames 10");
-                Assert.False(GameObject.Find("ProgressbarPanel") != null);
+                Assert.Null(GameObject.Find("ProgressbarPanel"));
                 var bin = Directory.GetFiles(app.Data, "SCD_Log_SCD_Board_*_UTC.bin").Single();
                 var csv = File.ReadAllLines(Path.ChangeExtension(bin, ".csv"));
                 Assert.Contains("Mail: new message with attachment " + Path.ChangeExtension(bin, ".csv"), printed);

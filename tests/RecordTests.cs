@@ -8,7 +8,7 @@ namespace Tests
     public class RecordTests
     {
         [Fact]
-        public void RecordingSavesXmlAndMailConvertsTheNewestToCsv()
+        public void RecordingIsSavedOnStopOrDisconnectAndMailConvertsTheNewestToCsv()
         {
             using (var app = new App("SCD").Connect())
             {
@@ -27,6 +27,11 @@ namespace Tests
                 var lines = File.ReadAllLines(csv);
                 Assert.Equal("Timestamp,AccelerometerX,AccelerometerY,AccelerometerZ,AccelerometerVarianceX,AccelerometerVarianceY,AccelerometerVarianceZ,Light,Temperature,Magnetometer,", lines[0]);
                 Assert.Equal(samples.Count + 1, lines.Length);
+
+                File.Delete(xml);
+                app.Run("LiveRecordController.OnClickStartStopRecord RecordButton", "bluetooth off");
+                Assert.Contains("RecordButton/StartRecordImage: Start recording", app.Screen);
+                Assert.Single(Directory.GetFiles(app.Data, "*.xml"));
             }
         }
     }

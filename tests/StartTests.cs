@@ -114,6 +114,11 @@ namespace Tests
                 ToastMessage.ShowToast("Saved", 3);
                 Assert.Contains("Toast: Saved", app.Run("frames 25", "show"));
                 Assert.DoesNotContain("Toast:", app.Run("frames 10", "show"));
+
+                ToastMessage.ShowToast("Sent", 2);
+                app.Run("frames 10");
+                ToastMessage.ShowToast("Mailed", 3);
+                Assert.Contains("Toast: Mailed", app.Run("frames 25", "show"));
             }
         }
     }

@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Assets.Core;
 using Assets.Plugins.Android;
 using Assets.Presentation.Controllers;
@@ -52,6 +53,11 @@ namespace Examples
             BuildScene();
             RunFrames(FramesPerInput);
         }
+
+        /// <summary>
+        /// Whether frames take their time on the clock, as the chart's time axis reads it.
+        /// </summary>
+        public bool RealTime { get; set; }
 
         public T Find<T>() where T : Component
         {
@@ -108,6 +114,10 @@ namespace Examples
             for (var i = 0; i < count; i++)
             {
                 EngineLoop.RunFrame();
+                if (RealTime)
+                {
+                    Thread.Sleep((int)(Time.deltaTime * 1000));
+                }
             }
         }
 
@@ -117,9 +127,14 @@ namespace Examples
         private void Call(string target, string argument)
         {
             var names = target.Split('.');
-            var type = typeof(UiController).Assembly.GetTypes().First(t => t.Name == names[0]);
-            var component = EngineLoop.Objects.Select(o => o.GetComponent(type)).First(c => c != null);
-            var method = type.GetMethods().First(m => m.Name == names[1]);
+            var type = typeof(UiController).Assembly.GetTypes().FirstOrDefault(t => t.Name == names[0]);
+            var component = type == null ? null : EngineLoop.Objects.Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
+            var method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == names.Last());
+            if (method == null)
+            {
+                _output.WriteLine("No component and method " + target + " in the scene; see the README for the inputs.");
+                return;
+            }
             string button;
             if (WiredButtons.TryGetValue(target, out button) && !IsUsable(FindObject(button).GetComponent<Button>()))
             {
@@ -153,7 +168,12 @@ namespace Examples
         /// </summary>
         private void Set(string text)
         {
-            var split = Enumerable.Range(1, text.Length - 1).Reverse().Where(i => text[i] == ' ').First(i => FindObject(text.Substring(0, i)) != null);
+            var split = Enumerable.Range(1, Math.Max(0, text.Length - 1)).Reverse().Where(i => text[i] == ' ').FirstOrDefault(i => FindObject(text.Substring(0, i)) != null);
+            if (split == 0)
+            {
+                _output.WriteLine("set takes an object's name and a value.");
+                return;
+            }
             var target = FindObject(text.Substring(0, split));
             var value = text.Substring(split + 1);
             var control = target.GetComponent<Selectable>();

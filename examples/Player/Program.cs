@@ -11,9 +11,14 @@ namespace Examples
         public static void Main(string[] args)
         {
             var board = Option(args, "--board") ?? "Xdk";
+            if (board != "Xdk" && board != "SCD")
+            {
+                Console.WriteLine("--board takes Xdk or SCD.");
+                return;
+            }
             var data = Option(args, "--data") ?? Path.Combine(Path.GetTempPath(), "sensor-player");
             Console.WriteLine("A board of kind " + board + " is in range; the app keeps its data in " + data + ".");
-            var player = new Player(board, data, Console.Out);
+            var player = new Player(board, data, Console.Out) { RealTime = true };
             player.Run("show");
             string line;
             while ((line = Console.ReadLine()) != null)

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, MethodInfo> Methods = new Dictionary<string, MethodInfo>();
         private static readonly HashSet<MonoBehaviour> Started = new HashSet<MonoBehaviour>();
-        private static readonly List<KeyValuePair<IEnumerator, int>> Routines = new List<KeyValuePair<IEnumerator, int>>();
+        private static readonly List<Routine> Routines = new List<Routine>();
         internal static readonly List<Object> Destroyed = new List<Object>();
 
         internal static GameObject Scene { get; private set; } = GameObject.NewScene();
@@ -45,10 +45,10 @@ namespace UnityEngine
             {
                 Send(behaviour, "Update");
             }
-            foreach (var routine in Routines.Where(r => r.Value <= Time.frameCount).ToList())
+            foreach (var routine in Routines.Where(r => r.Frame <= Time.frameCount).ToList())
             {
                 Routines.Remove(routine);
-                StartCoroutine(routine.Key);
+                StartCoroutine(routine.Owner, routine.Steps);
             }
             GUI.Drawn.Clear();
             foreach (var behaviour in Behaviours().Where(Started.Contains))
@@ -76,14 +76,19 @@ namespace UnityEngine
         /// Runs the routine to its first yield; it goes on in the frame after a null and in the first
         /// frame that is the given time later after a WaitForSeconds.
         /// </summary>
-        internal static void StartCoroutine(IEnumerator routine)
+        internal static void StartCoroutine(MonoBehaviour owner, IEnumerator steps)
         {
-            if (routine.MoveNext())
+            if (steps.MoveNext())
             {
-                var wait = routine.Current as WaitForSeconds;
+                var wait = steps.Current as WaitForSeconds;
                 var frames = wait == null ? 1 : Math.Max(1, (int)Math.Ceiling(wait.Seconds / Time.deltaTime - 0.001));
-                Routines.Add(new KeyValuePair<IEnumerator, int>(routine, Time.frameCount + frames));
+                Routines.Add(new Routine { Owner = owner, Steps = steps, Frame = Time.frameCount + frames });
             }
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner)
+        {
+            Routines.RemoveAll(r => r.Owner == owner);
         }
 
         /// <summary>
@@ -106,6 +111,13 @@ namespace UnityEngine
         private static List<MonoBehaviour> Behaviours()
         {
             return Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components.OfType<MonoBehaviour>()).Where(b => b.enabled).ToList();
+        }
+
+        private sealed class Routine
+        {
+            public MonoBehaviour Owner;
+            public IEnumerator Steps;
+            public int Frame;
         }
 
         private static void Send(MonoBehaviour behaviour, string message)

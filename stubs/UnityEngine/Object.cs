@@ -61,7 +61,12 @@ namespace UnityEngine
     {
         public void StartCoroutine(IEnumerator routine)
         {
-            EngineLoop.StartCoroutine(routine);
+            EngineLoop.StartCoroutine(this, routine);
+        }
+
+        public void StopAllCoroutines()
+        {
+            EngineLoop.StopCoroutines(this);
         }
 
         public void StartCoroutine(string methodName)

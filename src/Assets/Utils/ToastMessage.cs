@@ -42,6 +42,8 @@ namespace Assets.Utils
         private void Show(string message, int seconds)
         {
             m_MessagetoShow = message;
+            // The shown toast's timer stops, so that it can't hide this one when it runs out.
+            StopAllCoroutines();
             StartCoroutine(ShowMessage(seconds));
         }
 

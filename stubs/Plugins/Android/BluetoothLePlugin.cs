@@ -30,13 +30,19 @@ namespace Assets.Plugins.Android
         }
 
         /// <summary>
-        /// Host: the user switches the phone's Bluetooth off, which drops the connection.
+        /// Host: the user switches the phone's Bluetooth off. The connection drops at once, and the
+        /// phone tells that Bluetooth is off a moment later.
         /// </summary>
         public static void SwitchBluetoothOff()
         {
+            var connected = _connected;
             _bluetoothOn = false;
             Disconnect();
-            Send(0, BluetoothLeDeviceState.Off.ToString(), new byte[0]);
+            if (connected)
+            {
+                Send(0, BluetoothLeDeviceState.Disconnected.ToString(), new byte[0]);
+            }
+            Send(0.1f, BluetoothLeDeviceState.Off.ToString(), new byte[0]);
         }
 
         public static void Initialize()

@@ -93,7 +93,7 @@ namespace Examples
                     case "set":
                         Set(rest);
                         break;
-                    case "bluetooth":
+                    case "bluetooth" when rest == "off":
                         BluetoothLePlugin.SwitchBluetoothOff();
                         break;
                     default:

@@ -206,20 +206,31 @@ namespace Assets.Plugins.Android
                 Func<SensorEnableMaskValue, float[], float[]> ifEnabled = (mask, values) => values.Select(v => IsSet(4, mask) ? v : 0).ToArray();
                 var variance = Wave(3, 50, 60);
                 var violated = IsSet(4, SensorEnableMaskValue.AcceleroMeterMask) && acceleration.Sum(a => a * a) > Math.Pow(BitConverter.ToInt16(Configuration, 6), 2);
-                Reply(CharacteristicType.IsReadingSteResults, Int16s(ifEnabled(SensorEnableMaskValue.AcceleroMeterMask, acceleration.Concat(new[] { variance, variance * 2, variance / 2 }).ToArray()))
-                    .Concat(Int16s(ifEnabled(SensorEnableMaskValue.TemperatureMask, new[] { Celsius() * 100 })))
-                    .Concat(BitConverter.GetBytes((uint)ifEnabled(SensorEnableMaskValue.LightSensorMask, new[] { Lux() * 1000 })[0]))
-                    .Concat(Int16s(ifEnabled(SensorEnableMaskValue.MagnetometerMask, Field())))
-                    .Concat(new[] { (byte)(violated ? 1 : 0) }).ToArray());
+                var results = new List<byte>();
+                results.AddRange(Int16s(ifEnabled(SensorEnableMaskValue.AcceleroMeterMask, acceleration.Concat(new[] { variance, variance * 2, variance / 2 }).ToArray())));
+                results.AddRange(Int16s(ifEnabled(SensorEnableMaskValue.TemperatureMask, new[] { Celsius() * 100 })));
+                results.AddRange(BitConverter.GetBytes((uint)ifEnabled(SensorEnableMaskValue.LightSensorMask, new[] { Lux() * 1000 })[0]));
+                results.AddRange(Int16s(ifEnabled(SensorEnableMaskValue.MagnetometerMask, Field())));
+                results.Add((byte)(violated ? 1 : 0));
+                Reply(CharacteristicType.IsReadingSteResults, results.ToArray());
                 return;
             }
+
+            Reply(CharacteristicType.IsReadingHighPriorityValues,
+                Int16s(acceleration.Concat(new[] { Wave(5, 90, 0), Wave(6, 45, 0), Wave(8, 30, 0), Wave(20, 30, 0), Wave(25, 20, 0), Time.time * 10 % 360 }).ToArray()));
+
             // The current sensor is attached; the LEDs blink and the buttons are pressed now and then.
             var second = (int)Time.time;
-            var flags = 1 | (second % 2 == 0 ? 2 : 0) | (second % 3 == 0 ? 4 : 0) | (second % 4 < 2 ? 8 : 0) | (second % 5 == 0 ? 16 : 0) | (second % 7 == 0 ? 32 : 0);
-            Reply(CharacteristicType.IsReadingHighPriorityValues, Int16s(acceleration.Concat(new[] { Wave(5, 90, 0), Wave(6, 45, 0), Wave(8, 30, 0), Wave(20, 30, 0), Wave(25, 20, 0), Time.time * 10 % 360 }).ToArray()));
-            Reply(CharacteristicType.IsReadinglowPriorityValues, Int16s(Celsius() * 100).Concat(new[] { (byte)Wave(90, 5, 45) }).Concat(Int16s(Wave(120, 3, 1013)))
-                .Concat(BitConverter.GetBytes((uint)(Lux() * 1000))).Concat(Int16s(Wave(9, 10, 45) * 100)).Concat(Int16s(Field())).Concat(Int16s(Wave(10, 300, 1200)))
-                .Concat(new[] { (byte)flags }).ToArray());
+            var values = new List<byte>();
+            values.AddRange(Int16s(Celsius() * 100));
+            values.Add((byte)Wave(90, 5, 45));
+            values.AddRange(Int16s(Wave(120, 3, 1013)));
+            values.AddRange(BitConverter.GetBytes((uint)(Lux() * 1000)));
+            values.AddRange(Int16s(Wave(9, 10, 45) * 100));
+            values.AddRange(Int16s(Field()));
+            values.AddRange(Int16s(Wave(10, 300, 1200)));
+            values.Add((byte)(1 | (second % 2 == 0 ? 2 : 0) | (second % 3 == 0 ? 4 : 0) | (second % 4 < 2 ? 8 : 0) | (second % 5 == 0 ? 16 : 0) | (second % 7 == 0 ? 32 : 0)));
+            Reply(CharacteristicType.IsReadinglowPriorityValues, values.ToArray());
             Reply(CharacteristicType.IsReadingBatteryStatus, new[] { (byte)Math.Max(0, 95 - (int)(Time.time / 60)) });
         }
 

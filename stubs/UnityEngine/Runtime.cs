@@ -107,8 +107,14 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Kept in memory, loaded once from the data folder's file and written through to it.
+    /// </summary>
     public static class PlayerPrefs
     {
+        private static Dictionary<string, int> _prefs;
+        private static string _loadedFrom;
+
         private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
 
         public static int GetInt(string key, int defaultValue = 0)
@@ -126,9 +132,14 @@ namespace UnityEngine
 
         private static Dictionary<string, int> Read()
         {
-            return File.Exists(FilePath)
-                ? File.ReadAllLines(FilePath).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
-                : new Dictionary<string, int>();
+            if (_loadedFrom != FilePath)
+            {
+                _loadedFrom = FilePath;
+                _prefs = File.Exists(FilePath)
+                    ? File.ReadAllLines(FilePath).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]))
+                    : new Dictionary<string, int>();
+            }
+            return _prefs;
         }
     }
 

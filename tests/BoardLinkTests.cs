@@ -112,16 +112,19 @@ namespace Tests
                 Assert.Contains("LogButton/Text: Erase", app.Screen);
                 app.Run("LogController.OnLogButtonClick LogButton", "LogController.OnEraseWarningButtonOkClick true");
                 Assert.Empty(board.Log);
-                Assert.Contains("LogButton/Text: Start logging", app.Screen);
+                screen = app.Screen;
+                Assert.Contains("LogButton/Text: Start logging", screen);
+                Assert.DoesNotContain("WarningText", screen);
             }
         }
 
         [Fact]
-        public void LogScreenClosesOnDisconnectAndThenAsksForAConnection()
+        public void LogScreenAsksForAConnectionBeforeOneAndAfterItClosesOnDisconnect()
         {
-            using (var app = new App("SCD").Connect())
+            using (var app = new App("SCD"))
             {
-                app.Run("LogController.OnShowLogScreen", "LogController.OnLogButtonClick LogButton", "bluetooth off");
+                Assert.Contains("Toast: Please connect to a device first.", app.Run("LogController.OnShowLogScreen", "show"));
+                app.Connect().Run("LogController.OnShowLogScreen", "LogController.OnLogButtonClick LogButton", "bluetooth off");
                 Assert.False(app.Get<LogController>().IsEnabled);
                 Assert.False(GameObject.Find("LogDialog").transform.Find("StartLogWarningPanel").gameObject.activeSelf);
                 Assert.Contains("Toast: Please connect to a device first.", app.Run("LogController.OnShowLogScreen", "show"));

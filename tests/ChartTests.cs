@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading;
 using Assets.Model;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,6 +12,11 @@ namespace Tests
         private static bool Charted(string series)
         {
             return GameObject.Find(series + "ChartSelection").GetComponent<Image>().enabled;
+        }
+
+        private static float[] TimeAxis()
+        {
+            return GameObject.Find("Grid").transform.Cast<Transform>().Where(t => t.name == "HLabel").Select(l => float.Parse(l.GetComponent<Text>().text)).ToArray();
         }
 
         private static int Lines()
@@ -53,6 +59,34 @@ namespace Tests
                 var start = GameObject.Find("HLabel").GetComponent<Text>().text;
                 app.Run("touch 900 400", "touch 500 400", "release");
                 Assert.True(float.Parse(GameObject.Find("HLabel").GetComponent<Text>().text) > float.Parse(start));
+            }
+        }
+
+        [Fact]
+        public void StartOnARunningChartKeepsTheTimeGoingOn()
+        {
+            using (var app = new App("Xdk").Connect())
+            {
+                app.Run("ChartController.Show", "ChartController.ToggleSensor Temperature");
+                Thread.Sleep(300);
+                app.Run("ChartController.OnStart", "ChartController.OnStart", "frames 10");
+                Assert.True(TimeAxis().First() >= 0);
+            }
+        }
+
+        [Fact]
+        public void PinchingTheFingersTwiceAsFarApartHalvesTheTimeAxisAboutTheirCentre()
+        {
+            using (var app = new App("Xdk").Connect())
+            {
+                app.Run("ChartController.Show", "ChartController.ToggleSensor Temperature");
+                Thread.Sleep(1500);
+                app.Run("frames 20", "ChartController.OnStop");
+                var before = TimeAxis();
+                app.Run("touch 860 400 1060 400", "touch 760 400 1160 400", "release");
+                var after = TimeAxis();
+                Assert.Equal((before.Last() - before.First()) / 2, after.Last() - after.First(), 0.03);
+                Assert.Equal(before.First() + before.Last(), after.First() + after.Last(), 0.03);
             }
         }
 

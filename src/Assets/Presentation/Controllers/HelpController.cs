@@ -177,9 +177,8 @@ namespace Assets.Presentation.Controllers
                 image.enabled = true;
 
                 image.transform.SetParent(parent.transform);
-                // Integer division centres the dots. For example, 9 pages gives -192..192, but 4
-                // pages gives -96..48, one step left of centre.
-                image.rectTransform.localPosition = new Vector2((i - (HelpData[_currentHelpOption].Count / 2)) * DISTANCE_BETWEEN_CENTERS, 0);
+                // The dots are centred: 9 pages give -192..192, 4 pages -72..72.
+                image.rectTransform.localPosition = new Vector2((i - (HelpData[_currentHelpOption].Count - 1) / 2f) * DISTANCE_BETWEEN_CENTERS, 0);
 
                 _navigationImages.Add(image);
             }

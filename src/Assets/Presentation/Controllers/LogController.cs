@@ -65,9 +65,9 @@ namespace Assets.Presentation.Controllers {
         BinaryToCsvConverter binaryToCsvConverter = new BinaryToCsvConverter();
         public  void OnShowLogScreen()
         {
-            var scd = (SCD) BluetoothDevice;
+            var scd = BluetoothDevice as SCD;
             CurrentWarningDisplayed = ColoredWarningType.None;
-            if (scd.BluetoothState !=  BluetoothLeDeviceState.ReadyForNotifications
+            if (scd == null || scd.BluetoothState !=  BluetoothLeDeviceState.ReadyForNotifications
              && scd.BluetoothState != BluetoothLeDeviceState.Notifying)
             {
                 ToastMessage.ShowToast("Please connect to a device first.", 4);
@@ -142,7 +142,7 @@ namespace Assets.Presentation.Controllers {
                 if (TemperatureSelection.value == 0 && AccelerometerSelection.value == 0 && MagnetometerSelection.value == 0 && LightSelection.value == 0)  
                 {
                     logButton.interactable = false;
-                    if (CurrentWarningDisplayed == ColoredWarningType.Experimental){
+                    if (CurrentWarningDisplayed != ColoredWarningType.None){
                         this.HideColoredWarning();
                     } 
                 }
@@ -155,7 +155,7 @@ namespace Assets.Presentation.Controllers {
                     {
                         ShowColoredWarning(ColoredWarningType.Experimental);
                     }
-                    else if (CurrentWarningDisplayed == ColoredWarningType.Experimental)
+                    else if (CurrentWarningDisplayed != ColoredWarningType.None)
                     { //hide the warning if it's shown.
                         this.HideColoredWarning();
                     }

@@ -124,20 +124,27 @@ namespace Assets.Presentation.Controllers.Chart
             else
             {
                 // Pause time adds up over several pauses so that new x values continue from where
-                // the chart stopped. OnStop and OnStart set the state without checking it, so
-                // calling either twice counts the pause time twice or restarts it.
+                // the chart stopped. OnStop and OnStart change the state only when it differs.
                 _pauseDuration += DateTime.Now - _pauseStart;
             }
         }
 
         public void OnStop()
         {
+            if (_isPaused)
+            {
+                return;
+            }
             _isPaused = true;
             UpdateGraphRunningStatus();
         }
 
         public void OnStart()
         {
+            if (!_isPaused)
+            {
+                return;
+            }
             _isPaused = false;
             UpdateGraphRunningStatus();
         }
@@ -512,10 +519,10 @@ namespace Assets.Presentation.Controllers.Chart
             var pinchBot = pinchScreen + (screenSize - pinchScreen) * scale;
             var pinchTop = pinchScreen * (1 - scale);
             var mapping = new Vector2(1 / screenSize.x, 1 / screenSize.y);
-            // _currentMax is written first, and _currentMin is then computed from the new span.
-            // The order of these two lines changes the result.
-            _currentMax = Vector2.Scale(Vector2.Scale(pinchBot, _currentMax - _currentMin), mapping) + _currentMin;
-            _currentMin = Vector2.Scale(Vector2.Scale(pinchTop, _currentMax - _currentMin), mapping) + _currentMin;
+            // Both ends are computed from the span before the pinch.
+            var span = _currentMax - _currentMin;
+            _currentMax = Vector2.Scale(Vector2.Scale(pinchBot, span), mapping) + _currentMin;
+            _currentMin = Vector2.Scale(Vector2.Scale(pinchTop, span), mapping) + _currentMin;
 
             _touchOnePrevPos = touchOne.position;
             _touchZeroPrevPos = touchZero.position;
@@ -564,10 +571,8 @@ namespace Assets.Presentation.Controllers.Chart
                 {
                     newX = chartSeries.ScdDataSelector(BluetoothDevice as SCD);
                 }
-                // X is seconds since the measurement start with paused time removed. It uses
-                // TimeOfDay, so the value drops by a day's worth of seconds if the run crosses
-                // midnight.
-                var newPoint = new Vector2((float)(now.TimeOfDay.TotalSeconds - _globalMeasurmentStart.TimeOfDay.TotalSeconds), newX);
+                // X is seconds since the measurement start with paused time removed.
+                var newPoint = new Vector2((float)(now - _globalMeasurmentStart).TotalSeconds, newX);
 
                 var lastDataPoint = chartSeries.SeriesData.LastOrDefault();
                 var updatedLastPoint = false;

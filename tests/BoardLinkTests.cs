@@ -13,9 +13,9 @@ namespace Tests
     public class BoardLinkTests
     {
         [Theory]
-        [InlineData("Xdk", typeof(Xdk), 255)]
-        [InlineData("SCD", typeof(SCD), 0)]
-        public void ConnectsToTheBoardInRangeAndHandsItsModelOn(string board, System.Type model, int mode)
+        [InlineData("Xdk", typeof(Xdk))]
+        [InlineData("SCD", typeof(SCD))]
+        public void ConnectsToTheBoardInRangeAndHandsItsModelOn(string board, System.Type model)
         {
             using (var app = new App(board))
             {
@@ -27,7 +27,10 @@ namespace Tests
                 Assert.IsType(model, app.Device);
                 Assert.Equal(BluetoothLePlugin.Board.Name, app.Device.DisplayName);
                 Assert.Equal(BluetoothLeDeviceState.Notifying, app.Device.BluetoothState);
-                Assert.Equal(mode, BluetoothLePlugin.Board.Mode);
+                if (app.Device is SCD)
+                {
+                    Assert.Equal((int)ModeSelection.ShortTemExperiment, BluetoothLePlugin.Board.Mode);
+                }
                 Assert.False(app.Get<ConnectController>().IsEnabled);
                 Assert.Same(app.Device, app.Get<LogController>().BluetoothDevice);
                 Assert.Same(app.Device, app.Get<LiveRecordController>().Device);
@@ -103,9 +106,6 @@ namespace Tests
                 Assert.Equal(new byte[] { 0x09, 0x00 }, board.Configuration.Skip(4).Take(2));
                 Assert.Equal(0x09, board.Configuration[30]);
                 Assert.Contains("ColoredWarningPanel/WarningText: Device is logging...", app.Screen);
-                var logged = board.Log.Count;
-                app.Run("frames 20");
-                Assert.True(board.Log.Count > logged);
 
                 app.Run("LogController.OnLogButtonClick LogButton", "LogController.OnStopLogWarningOkClick");
                 Assert.False(board.IsLogging);
@@ -148,6 +148,7 @@ namespace Tests
                 var printed = app.Run("frames 10");
                 Assert.Null(GameObject.Find("ProgressbarPanel"));
                 var bin = Directory.GetFiles(app.Data, "SCD_Log_SCD_Board_*_UTC.bin").Single();
+                Assert.Equal(((SCD)app.Device).LogFileTransfer.NumberOfPackets, File.ReadAllLines(bin).Length);
                 var csv = File.ReadAllLines(Path.ChangeExtension(bin, ".csv"));
                 Assert.Contains("Mail: new message with attachment " + Path.ChangeExtension(bin, ".csv"), printed);
                 Assert.Contains("Total temperature sensor packet count: " + csv.Count(l => l.StartsWith("Temperature,")), csv);

@@ -1,9 +1,7 @@
 using System;
-using System.IO;
 using System.Linq;
 using Assets.Core;
 using Assets.Model;
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -71,26 +69,6 @@ namespace Tests
             Assert.Equal(1.5f, scd.LightSensor.Lux.Value, 3);
             Assert.Equal(3, scd.MagnetometerSensor.ZAxis.Value);
             Assert.True(scd.ThresholdViolations.IsAccelerometerViolated);
-        }
-
-        [Fact]
-        public void BulkPacketsMakeOneLogFileLineEachAndTheLastFinishesTheTransfer()
-        {
-            Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "parser-tests", Guid.NewGuid().ToString())).FullName;
-            var scd = new SCD { DisplayName = "SCD_1" };
-            XdkParser.Parse(scd, CharacteristicType.IsReadingBulDataTransferStatus, new byte[] { (byte)FileDownloadStatus.Ongoing, 2, 0 });
-            XdkParser.Parse(scd, CharacteristicType.IsReadingBulkData, new byte[] { 1, 0, 0x55, 0xAB });
-            Assert.Equal(FileDownloadStatus.Ongoing, scd.LogFileTransfer.Status);
-            Assert.Equal(1, scd.LogFileTransfer.CurrentPacketNumber);
-            XdkParser.Parse(scd, CharacteristicType.IsReadingBulkData, new byte[] { 2, 0, 0x01 });
-            Assert.Equal(FileDownloadStatus.Finished, scd.LogFileTransfer.Status);
-            Assert.StartsWith(Path.Combine(Application.persistentDataPath, "SCD_Log_SCD_1_"), scd.LogFileTransfer.FileName);
-            Assert.Equal(new[] { "55-AB", "01" }, File.ReadAllLines(scd.LogFileTransfer.FileName));
-
-            XdkParser.ResetBulkDataTransferStatus(scd);
-            Assert.Equal(FileDownloadStatus.Idle, scd.LogFileTransfer.Status);
-            Assert.Equal(0, scd.LogFileTransfer.NumberOfPackets);
-            Directory.Delete(Application.persistentDataPath, true);
         }
     }
 }

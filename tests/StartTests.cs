@@ -98,7 +98,7 @@ namespace Tests
                 var text = GameObject.Find("ImprintText").GetComponent<Text>();
                 app.Run("ImprintController.OnShowImpressum");
                 Assert.True(app.Get<ImprintController>().IsEnabled);
-                Assert.StartsWith("Imprint", text.text);
+                Assert.Contains("<size=24>Acknowledgments:</size>", text.text);
                 app.Run("ImprintController.OnShowImpressum");
                 Assert.False(app.Get<ImprintController>().IsEnabled);
                 app.Run("ImprintController.OnShowImpressum");

@@ -26,6 +26,7 @@ namespace Examples
         private static readonly Dictionary<string, string> WiredButtons = new Dictionary<string, string>
         {
             { "EulaController.OnAcceptButtonClick", "AcceptButton" },
+            { "ConnectController.OnConnectButtonClick", "ConnectButton" },
             { "HelpController.OnNextButtonClick", "NextButton" },
             { "HelpController.OnPreviousButtonClick", "PreviousButton" },
             { "DeviceRenameController.OnRenameButtonClick", "RenameBtn" },
@@ -129,7 +130,7 @@ namespace Examples
             var names = target.Split('.');
             var type = typeof(UiController).Assembly.GetTypes().FirstOrDefault(t => t.Name == names[0]);
             var component = type == null ? null : EngineLoop.Objects.Select(o => o.GetComponent(type)).FirstOrDefault(c => c != null);
-            var method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == names.Last());
+            var method = component?.GetType().GetMethods().FirstOrDefault(m => m.Name == names.Last() && !m.IsSpecialName);
             if (method == null)
             {
                 _output.WriteLine("No component and method " + target + " in the scene; see the README for the inputs.");
@@ -219,7 +220,7 @@ namespace Examples
                 if (text != null && text.enabled && text.text.Length > 0)
                 {
                     var line = text.text.Trim().Replace(Environment.NewLine, " | ").Replace("\n", " | ");
-                    _output.WriteLine(label + (line.Length > 100 ? line.Substring(0, 100) + "…" : line));
+                    _output.WriteLine(label + (line.Length > 100 ? line.Substring(0, 100) + "…" : line) + (text.color.Equals(Color.white) ? string.Empty : " " + Rgb(text.color)));
                 }
                 if (image != null && image.enabled && image.sprite != null)
                 {
@@ -238,10 +239,21 @@ namespace Examples
                     _output.WriteLine(label + "(locked)");
                 }
             }
+            var chart = Find<ChartController>();
+            var source = (ChartDataSource)typeof(ChartController).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart);
+            foreach (var series in IsOnScreen(chart.gameObject) && source != null ? source.Series.Where(s => s.Dots.Any()) : Enumerable.Empty<ChartSeries>())
+            {
+                _output.WriteLine($"Chart/Series {series.ChartSeriesName}: {Rgb(series.Color)}, {series.SeriesData.Count} points, last at {series.Dots.Last().rectTransform.localPosition}");
+            }
             foreach (var box in GUI.Drawn)
             {
                 _output.WriteLine("Toast: " + box);
             }
+        }
+
+        private static string Rgb(Color color)
+        {
+            return FormattableString.Invariant($"(r {color.r * 255:F0}, g {color.g * 255:F0}, b {color.b * 255:F0})");
         }
 
         private static bool IsUsable(Selectable control)
@@ -272,11 +284,10 @@ namespace Examples
             var root = Add("UI", null);
             ((RectTransform)root.transform).sizeDelta = new Vector2(Screen.width, Screen.height);
             // The handler comes first, so that each frame's readings reach the views in that frame.
-            var handler = root.AddComponent<BluetoothLeMessageHandler>();
+            root.AddComponent<BluetoothLeMessageHandler>();
             root.AddComponent<UiController>();
             root.AddComponent<SCDSensorsController>();
             var record = root.AddComponent<LiveRecordController>();
-            record.DeviceHandler = handler;
             var recordButton = Add("RecordButton", root);
             recordButton.AddComponent<Button>();
             Inject(record, "mStartRecordImage", Label(Add("StartRecordImage", recordButton), "Start recording"));
@@ -317,7 +328,9 @@ namespace Examples
             help._NextButton = Control("NextButton", help.gameObject, "Next").GetComponent<Button>();
             help._PreviousButton = Control("PreviousButton", help.gameObject, "Previous").GetComponent<Button>();
 
-            Label(Add("Text", Dialog<ConnectController>("ConnectDialog", root)), "Connecting to the board…");
+            var connect = Dialog<ConnectController>("ConnectDialog", root);
+            Label(Add("Text", connect), "Connecting to the board…");
+            Control("ConnectButton", connect, "Cancel");
             Label(Add("Text", Dialog<DisconnectController>("DisconnectDialog", root)), "Connected. Disconnect from the board?");
             var rename = Dialog<DeviceRenameController>("RenameDialog", root);
             Label(Add("Text", rename), "New name of the board:");

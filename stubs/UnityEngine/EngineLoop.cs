@@ -33,6 +33,7 @@ namespace UnityEngine
             Destroyed.Clear();
             Input.EndFrame(true);
             Time.frameCount = 0;
+            PlayerPrefs.Unload();
         }
 
         public static void RunFrame()

@@ -130,6 +130,14 @@ namespace UnityEngine
             File.WriteAllLines(FilePath, prefs.Select(p => p.Key + "=" + p.Value));
         }
 
+        /// <summary>
+        /// A relaunch reads the preferences from the file again.
+        /// </summary>
+        internal static void Unload()
+        {
+            _loadedFrom = null;
+        }
+
         private static Dictionary<string, int> Read()
         {
             if (_loadedFrom != FilePath)

@@ -56,9 +56,9 @@ namespace Tests
                 app.Run("ChartController.OnStart", "frames 20");
                 Assert.True(Lines() > lines);
 
-                var start = GameObject.Find("HLabel").GetComponent<Text>().text;
+                var start = TimeAxis().First();
                 app.Run("touch 900 400", "touch 500 400", "release");
-                Assert.True(float.Parse(GameObject.Find("HLabel").GetComponent<Text>().text) > float.Parse(start));
+                Assert.True(TimeAxis().First() > start);
             }
         }
 

@@ -223,8 +223,8 @@ public class BinaryToCsvConverter
                         catch (Exception ex)
                         {
                             Debug.Log("File write error : " + ex.Message);
+                            return FileConversionStatus.Error;
                         }
-                        // A failed write is only logged; Success is still returned.
                         return FileConversionStatus.Success;
                     }
                 }

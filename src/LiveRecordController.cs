@@ -89,9 +89,9 @@ public class LiveRecordController : MonoBehaviour
                 Xdk device = Device as Xdk;
                 if (device.IsAcceleroMeterSelected)
                 {
-                    data.AccelerometerX = device.AccelerometerSensor.XAxis.Value.ToString();
-                    data.AccelerometerY = device.AccelerometerSensor.YAxis.Value.ToString();
-                    data.AccelerometerZ = device.AccelerometerSensor.ZAxis.Value.ToString();
+                    data.AccelerometerX = device.AccelerometerSensor.XAxis.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerY = device.AccelerometerSensor.YAxis.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerZ = device.AccelerometerSensor.ZAxis.Value.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -102,8 +102,8 @@ public class LiveRecordController : MonoBehaviour
 
                 if (device.IsEnvironmentSelected)
                 {
-                    data.Temperature = device.Environment.Temperature.Value.ToString();
-                    data.Light = device.LightSensor.Lux.Value.ToString();
+                    data.Temperature = device.Environment.Temperature.Value.ToString(CultureInfo.InvariantCulture);
+                    data.Light = device.LightSensor.Lux.Value.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -115,7 +115,7 @@ public class LiveRecordController : MonoBehaviour
                 {
                     // Only the length of the magnetic field vector is logged, not its three axes.
                     // For example, axes (3, 4, 0) are logged as 5.
-                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString();
+                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -130,13 +130,13 @@ public class LiveRecordController : MonoBehaviour
                 {
                     // The SCD reports a per-axis mean and variance. The means go into the same
                     // AccelerometerX/Y/Z fields that hold the XDK's raw axes.
-                    data.AccelerometerX = device.AccelerometerSensor.XAxisMean.Value.ToString();
-                    data.AccelerometerY = device.AccelerometerSensor.YAxisMean.Value.ToString();
-                    data.AccelerometerZ = device.AccelerometerSensor.ZAxisMean.Value.ToString();
+                    data.AccelerometerX = device.AccelerometerSensor.XAxisMean.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerY = device.AccelerometerSensor.YAxisMean.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerZ = device.AccelerometerSensor.ZAxisMean.Value.ToString(CultureInfo.InvariantCulture);
 
-                    data.AccelerometerVarianceX = device.AccelerometerSensor.XAxisVariance.Value.ToString();
-                    data.AccelerometerVarianceY = device.AccelerometerSensor.YAxisVariance.Value.ToString();
-                    data.AccelerometerVarianceZ = device.AccelerometerSensor.ZAxisVariance.Value.ToString();
+                    data.AccelerometerVarianceX = device.AccelerometerSensor.XAxisVariance.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerVarianceY = device.AccelerometerSensor.YAxisVariance.Value.ToString(CultureInfo.InvariantCulture);
+                    data.AccelerometerVarianceZ = device.AccelerometerSensor.ZAxisVariance.Value.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -146,7 +146,7 @@ public class LiveRecordController : MonoBehaviour
 
                 if (device.IsTemperatureSelected)
                 {
-                    data.Temperature = device.TemperatureSensor.Celsius.Value.ToString();
+                    data.Temperature = device.TemperatureSensor.Celsius.Value.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -155,7 +155,7 @@ public class LiveRecordController : MonoBehaviour
 
                 if (device.IsLightSelected)
                 {
-                    data.Light = device.LightSensor.Lux.Value.ToString();
+                    data.Light = device.LightSensor.Lux.Value.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -164,7 +164,7 @@ public class LiveRecordController : MonoBehaviour
 
                 if (device.IsMagnetoMeterSelected)
                 {
-                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString();
+                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {

@@ -21,7 +21,7 @@ namespace Tests
 
         private static int Lines()
         {
-            return GameObject.Find("Chart").transform.Cast<Transform>().Count(t => t.name == "Line") - 1;
+            return GameObject.Find("Chart").transform.Cast<Transform>().Count(t => t.name == "Line" && t.GetComponent<Image>().enabled) - 1;
         }
 
         [Fact]
@@ -29,7 +29,7 @@ namespace Tests
         {
             using (var app = new App("Xdk").Connect())
             {
-                app.Run("ChartController.Show", "ChartController.ToggleSensor Light", "frames 20");
+                Assert.DoesNotContain("Error", app.Run("ChartController.Show", "ChartController.ToggleSensor None", "ChartController.ToggleSensor Light", "frames 20"));
                 var screen = app.Screen;
                 Assert.Contains("Chart/LightHeaderText: Light", screen);
                 Assert.Contains("Chart/LightValueText: 0 lx | 188000 lx | " + ((Xdk)app.Device).LightSensor.Lux.Value + " lx", screen);
@@ -59,6 +59,11 @@ namespace Tests
                 var start = TimeAxis().First();
                 app.Run("touch 900 400", "touch 500 400", "release");
                 Assert.True(TimeAxis().First() > start);
+                app.Run("ChartController.OnStop", "touch 1900 400", "touch -4000 400", "release");
+                Assert.Equal(0, Lines());
+                app.Run("ChartController.OnReset");
+                Assert.True(Lines() > 0);
+                Assert.True(TimeAxis().First() < 1);
             }
         }
 

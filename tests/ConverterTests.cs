@@ -33,12 +33,15 @@ namespace Tests
         }
 
         [Fact]
-        public void ALogWithoutTheStartMarkerOrWithABrokenByteIsAnError()
+        public void ALogWithoutTheStartMarkerWithABrokenByteOrWhoseCsvCannotBeWrittenIsAnError()
         {
             var bin = Path.Combine(_folder, "SCD_Log_Board_2.bin");
             File.WriteAllLines(bin, new[] { Header.Replace("55-55-55-55", "55-55-55-54"), "08-00-00-00-00-00", "2A-00-00-00-AA-AA-AA-AA" });
             Assert.Equal(FileConversionStatus.Error, new BinaryToCsvConverter().Convert(bin));
             File.WriteAllLines(bin, new[] { Header, "08-00-0G-00-00-00", "2A-00-00-00-AA-AA-AA-AA" });
+            Assert.Equal(FileConversionStatus.Error, new BinaryToCsvConverter().Convert(bin));
+            File.WriteAllLines(bin, new[] { Header, "08-00-00-00-00-00", "2A-00-00-00-AA-AA-AA-AA" });
+            Directory.CreateDirectory(Path.ChangeExtension(bin, ".csv"));
             Assert.Equal(FileConversionStatus.Error, new BinaryToCsvConverter().Convert(bin));
         }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -14,7 +15,11 @@ namespace Tests
             {
                 Assert.Contains("Toast: Could not find csv file", app.Run("LiveRecordController.SendMail", "show"));
 
-                Assert.Contains("StopRecordImage/Text: Stop recording", app.Run("LiveRecordController.OnClickStartStopRecord RecordButton", "frames 10", "show"));
+                var culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var recording = app.Run("LiveRecordController.OnClickStartStopRecord RecordButton", "frames 10", "show");
+                CultureInfo.CurrentCulture = culture;
+                Assert.Contains("StopRecordImage/Text: Stop recording", recording);
                 app.Run("LiveRecordController.OnClickStartStopRecord RecordButton");
                 var xml = Directory.GetFiles(app.Data, "SCD_Rec_SCD_Board_*_UTC.xml").Single();
                 Assert.Contains("Toast: xml log file saved at " + xml, app.Screen);
@@ -27,6 +32,7 @@ namespace Tests
                 var lines = File.ReadAllLines(csv);
                 Assert.Equal("Timestamp,AccelerometerX,AccelerometerY,AccelerometerZ,AccelerometerVarianceX,AccelerometerVarianceY,AccelerometerVarianceZ,Light,Temperature,Magnetometer,", lines[0]);
                 Assert.Equal(samples.Count + 1, lines.Length);
+                Assert.All(lines, l => Assert.Equal(10, l.Count(c => c == ',')));
 
                 File.Delete(xml);
                 app.Run("LiveRecordController.OnClickStartStopRecord RecordButton", "bluetooth off");

@@ -243,7 +243,7 @@ namespace Examples
             var source = (ChartDataSource)typeof(ChartController).GetField("_dataSource", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart);
             foreach (var series in IsOnScreen(chart.gameObject) && source != null ? source.Series.Where(s => s.Dots.Any()) : Enumerable.Empty<ChartSeries>())
             {
-                _output.WriteLine($"Chart/Series {series.ChartSeriesName}: {Rgb(series.Color)}, {series.SeriesData.Count} points, last at {series.Dots.Last().rectTransform.localPosition}");
+                _output.WriteLine($"Chart/Series {series.ChartSeriesName}: {Rgb(series.Color)}, {series.SeriesData.Count} points ({series.Dots.Count(d => d.enabled)} on screen), last at {series.Dots.Last().rectTransform.localPosition}");
             }
             foreach (var box in GUI.Drawn)
             {

@@ -63,9 +63,9 @@ namespace UnityEngine
                 {
                     gameObject.transform.Detach();
                 }
-                else
+                else if (destroyed is Component component)
                 {
-                    ((Component)destroyed).gameObject.Remove((Component)destroyed);
+                    component.gameObject.Remove(component);
                 }
             }
             Destroyed.Clear();

@@ -55,7 +55,8 @@ namespace Assets.Utils
             while (time < delay)
             {
                 // Fades from white toward clear. At time 2 of a 4 second toast the colour is the
-                // midpoint.
+                // midpoint. The previous frame's texture is released before it is replaced.
+                Destroy(m_guiStyle.normal.background);
                 m_guiStyle.normal.background = GetTexture(2, 2, UnityEngine.Color.Lerp(UnityEngine.Color.white, UnityEngine.Color.clear, time / delay));
                 yield return null;
                 // Time grows only after the yield, so the first frame is drawn fully white.

@@ -519,6 +519,7 @@ namespace Assets.Presentation.Controllers {
             if (binaryFiles.Count() == 0)
             {
                 ToastMessage.ShowToast("No binary logs available. Please download some data using Logging function.", 6);
+                return;
             }
             else
             {
@@ -529,7 +530,11 @@ namespace Assets.Presentation.Controllers {
                 // older, so repeated sends reuse the same file.
                 if (existingCsv == null || existingCsv.LastWriteTime < latestBin.LastWriteTime)
                 {
-                    this.binaryToCsvConverter.Convert(latestBin.FullName);
+                    if (this.binaryToCsvConverter.Convert(latestBin.FullName) == FileConversionStatus.Error)
+                    {
+                        ToastMessage.ShowToast("Could not convert the binary log to CSV.", 6);
+                        return;
+                    }
                 }
                 ToastMessage.ShowToast("CSV log file is ready to be sent" , 3);
             }

@@ -281,12 +281,12 @@ namespace Assets.Presentation.Controllers.Chart
             {
                 var device = BluetoothDevice as Xdk;
                 series = _dataSource.AddChartSeriesForCiss(chartType);
-                // series is used below even when it is null, so AddChartSeries* must return a
-                // series for every type this path passes in.
-                if (series != null)
+                // A type without a series of its own (None) leaves the chart as it is.
+                if (series == null)
                 {
-                    BluetoothDevice.DummyValuetoDisplay = "Noise sensor enabled";
+                    return;
                 }
+                BluetoothDevice.DummyValuetoDisplay = "Noise sensor enabled";
                  // rescale display
                 _currentMax = new Vector2(
                 Mathf.Max(_currentMax.x, 1f),
@@ -300,10 +300,11 @@ namespace Assets.Presentation.Controllers.Chart
             {
                 var device = BluetoothDevice as SCD;
                 series = _dataSource.AddChartSeriesForScd(chartType);
-                if (series != null)
+                if (series == null)
                 {
-                    BluetoothDevice.DummyValuetoDisplay = "Noise sensor enabled";
+                    return;
                 }
+                BluetoothDevice.DummyValuetoDisplay = "Noise sensor enabled";
                 // rescale display
                 _currentMax = new Vector2(
                 Mathf.Max(_currentMax.x, 1f),
@@ -349,6 +350,7 @@ namespace Assets.Presentation.Controllers.Chart
             _currentMax = new Vector2(points.Max(v => v.x), points.Max(v => v.y));
             _rollingWindowWidth = RandomMagnitude;
             RescaleAll(ScreenSize);
+            UpdateLabels();
         }
 
         private void UpdateButtonStatus()
@@ -683,28 +685,26 @@ namespace Assets.Presentation.Controllers.Chart
             // rescale y axis
             if (_autoScaleY)
             {
-                // Auto-scale uses only the points inside the current x range. With none visible it
-                // returns early, and lines and dots keep their last placement for this frame.
+                // Auto-scale uses only the points inside the current x range. With none visible
+                // the y range stays as it is.
                 var seriesPoints =
                     _dataSource.Series.SelectMany(s => s.SeriesData.Where(v => v.x >= _currentMin.x && v.x <= _currentMax.x)).ToList();
-                if (!seriesPoints.Any())
+                if (seriesPoints.Any())
                 {
-                    return;
+                    var prevMax = seriesPoints.Max(v => v.y);
+                    var prevMin = seriesPoints.Min(v => v.y);
+                    var diff = prevMax - prevMin;
+                    // Add a margin of a tenth of the span, or RandomMagnitude units when the span is
+                    // flat, so a constant signal still gets a y range that is not zero. Example: y in
+                    // [20, 30] becomes [19, 31].
+                    prevMax += diff == 0 ? RandomMagnitude : diff / RandomMagnitude;
+                    prevMin -= diff == 0 ? RandomMagnitude : diff / RandomMagnitude;
+
+                    // Only the y bounds ease halfway toward the target each call; x is passed through
+                    // unchanged.
+                    _currentMax = Vector2.Lerp(_currentMax, new Vector2(_currentMax.x, prevMax), MinMaxLerpSpeed);
+                    _currentMin = Vector2.Lerp(_currentMin, new Vector2(_currentMin.x, prevMin), MinMaxLerpSpeed);
                 }
-
-                var prevMax = seriesPoints.Max(v => v.y);
-                var prevMin = seriesPoints.Min(v => v.y);
-                var diff = prevMax - prevMin;
-                // Add a margin of a tenth of the span, or RandomMagnitude units when the span is
-                // flat, so a constant signal still gets a y range that is not zero. Example: y in
-                // [20, 30] becomes [19, 31].
-                prevMax += diff == 0 ? RandomMagnitude : diff / RandomMagnitude;
-                prevMin -= diff == 0 ? RandomMagnitude : diff / RandomMagnitude;
-
-                // Only the y bounds ease halfway toward the target each call; x is passed through
-                // unchanged.
-                _currentMax = Vector2.Lerp(_currentMax, new Vector2(_currentMax.x, prevMax), MinMaxLerpSpeed);
-                _currentMin = Vector2.Lerp(_currentMin, new Vector2(_currentMin.x, prevMin), MinMaxLerpSpeed);
             }
 
             // rescale sprites and dots

@@ -153,7 +153,7 @@ namespace Assets.Presentation.Controllers.Chart
             switch (type)
             {
                 case ChartSensorType.None:
-                    break;
+                    return null;
 
                 case ChartSensorType.Light:
 
@@ -367,12 +367,11 @@ namespace Assets.Presentation.Controllers.Chart
                     _selectionUnits[type].enabled = true;
                     break;
 
-                // Combined accelerometer and gyro types build no series, so null is stored for
-                // them below.
+                // Combined accelerometer and gyro types build no series and are not registered.
                 case ChartSensorType.Accelerometer:
                 case ChartSensorType.Gyro:
                     //not supported
-                    break;
+                    return null;
 
                 case ChartSensorType.Noise:
                     series = new ChartSeries(_parentTransform)
@@ -429,7 +428,7 @@ namespace Assets.Presentation.Controllers.Chart
             switch (type)
             {
                 case ChartSensorType.None:
-                    break;
+                    return null;
 
                 case ChartSensorType.Light:
 
@@ -609,7 +608,7 @@ namespace Assets.Presentation.Controllers.Chart
                 case ChartSensorType.Accelerometer:
                 case ChartSensorType.Gyro:
                     //not supported
-                    break;
+                    return null;
 
                 default:
                     throw new ArgumentOutOfRangeException("type", type, null);
@@ -641,9 +640,13 @@ namespace Assets.Presentation.Controllers.Chart
                 // This indexer assumes the indicator was found in Initialize. Every type that can
                 // be charted with labels must also have its selection object in the scene.
                 _selectionIndicators[type].enabled = false;
-                _selectionHeaders[type].enabled = false;
-                _selectionValues[type].enabled = false;
-                _selectionUnits[type].enabled = false;
+                // The axes share their labels, which stay while another of them is charted.
+                if (_series.Keys.All(other => _selectionHeaders[other] != _selectionHeaders[type]))
+                {
+                    _selectionHeaders[type].enabled = false;
+                    _selectionValues[type].enabled = false;
+                    _selectionUnits[type].enabled = false;
+                }
 
             }
         }
@@ -666,7 +669,7 @@ namespace Assets.Presentation.Controllers.Chart
         }
 
         /// <summary>
-        /// A type counts as enabled whenever it has an entry, even one whose stored series is null.
+        /// A type counts as enabled whenever it has an entry.
         /// </summary>
         public bool IsSensorEnabled(ChartSensorType type)
         {

@@ -127,9 +127,8 @@ namespace Assets.Presentation.Controllers.Chart
             var dot = UnityEngine.Object.Instantiate(OriginalDot).GetComponent<Image>();
             dot.gameObject.SetActive(true);
             dot.color = DotColor;
-            // Without worldPositionStays set to false, the dot keeps its world transform instead
-            // of taking the parent's local space.
-            dot.transform.SetParent(_parentTransform);
+            // With worldPositionStays false, the dot takes the parent's local space, as the lines do.
+            dot.transform.SetParent(_parentTransform, false);
             dot.rectTransform.localPosition = point;
             _dots.Add(dot);
         }

@@ -62,19 +62,19 @@ public class SCDSensorsController : MonoBehaviour
         switch (index)
         {
             case MagnetometerIndex:
-                scd.SteConfigDatatoWrite[4] ^= 0x02;
+                scd.SteConfigDatatoWrite[4] ^= (byte)SensorEnableMaskValue.MagnetometerMask;
                 break;
 
             case LightIndex:
-                scd.SteConfigDatatoWrite[4] ^= 0x04;
+                scd.SteConfigDatatoWrite[4] ^= (byte)SensorEnableMaskValue.LightSensorMask;
                 break;
 
             case TemperatureIndex:
-                scd.SteConfigDatatoWrite[4] ^= 0x08;
+                scd.SteConfigDatatoWrite[4] ^= (byte)SensorEnableMaskValue.TemperatureMask;
                 break;
 
             case AccelerometerIndex:
-                scd.SteConfigDatatoWrite[4] ^= 0x01;
+                scd.SteConfigDatatoWrite[4] ^= (byte)SensorEnableMaskValue.AcceleroMeterMask;
                 break;
         }
 

@@ -248,53 +248,52 @@ namespace Assets.Presentation.Controllers {
             {
                 case 0:
                     // Byte 30 holds the logging enable bits and byte 4 the sensor enable bits,
-                    // with the same mask per sensor: 0x01 accelerometer, 0x02 magnetometer, 0x04
-                    // light, 0x08 temperature.
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~0x08);
-                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~0x08);
+                    // with the same SensorEnableMaskValue mask per sensor.
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~(byte)SensorEnableMaskValue.TemperatureMask);
+                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~(byte)SensorEnableMaskValue.TemperatureMask);
                     break;
                 case 1:
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | 0x08);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | (byte)SensorEnableMaskValue.TemperatureMask);
                     // The sensor bit is only set when not already selected, so a sensor that is on
                     // stays on; turning logging off also turns the sensor off.
-                    if (!scd.IsTemperatureSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | 0x08);
+                    if (!scd.IsTemperatureSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | (byte)SensorEnableMaskValue.TemperatureMask);
                     break;
             }
 
             switch (MagnetometerSelection.value)
             {
                 case 0:
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~0x02);
-                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~0x02);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~(byte)SensorEnableMaskValue.MagnetometerMask);
+                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~(byte)SensorEnableMaskValue.MagnetometerMask);
                     break;
                 case 1:
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | 0x02);
-                    if (!scd.IsMagnetoMeterSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | 0x02);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | (byte)SensorEnableMaskValue.MagnetometerMask);
+                    if (!scd.IsMagnetoMeterSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | (byte)SensorEnableMaskValue.MagnetometerMask);
                     break;
             }
 
             // Byte 5 packs light range in the high nibble and this rate in the low nibble; it
             // starts at 4 and is only replaced when the accelerometer is on.
-            byte lightOdr = 4;
+            byte accelerometerOdr = 4;
             byte lightRange = 0;
 
             switch (AccelerometerSelection.value)
             {
                 case 0:
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~0x01);
-                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~0x01);
-                    lightOdr = 4;
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~(byte)SensorEnableMaskValue.AcceleroMeterMask);
+                    scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~(byte)SensorEnableMaskValue.AcceleroMeterMask);
+                    accelerometerOdr = 4;
                     break;
                 case 1:
                 case 2:
                 case 3:
                 case 4:
                 case 5:
-                    if (!scd.IsAcceleroMeterSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | 0x01);
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | 0x01);
+                    if (!scd.IsAcceleroMeterSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | (byte)SensorEnableMaskValue.AcceleroMeterMask);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | (byte)SensorEnableMaskValue.AcceleroMeterMask);
                     // Dropdown indices 1 to 5 become rate codes 0 to 4, so index 3 writes 2 into
                     // the low nibble of byte 5.
-                    lightOdr = (byte) (AccelerometerSelection.value - 1);
+                    accelerometerOdr = (byte) (AccelerometerSelection.value - 1);
                     break;
             }
 
@@ -302,26 +301,26 @@ namespace Assets.Presentation.Controllers {
             {
 
                 case 0:
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~0x04);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] & ~(byte)SensorEnableMaskValue.LightSensorMask);
                     // Unlike the other sensors, turning light logging off clears its sensor bit
                     // only when it is currently selected.
-                    if (scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~0x04);
+                    if (scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] & ~(byte)SensorEnableMaskValue.LightSensorMask);
                     lightRange = (byte) LightSensorRanges.LS_25Klux;
                     break;
                 case 1:
-                    if (!scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | 0x04);
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | 0x04);
+                    if (!scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | (byte)SensorEnableMaskValue.LightSensorMask);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | (byte)SensorEnableMaskValue.LightSensorMask);
                     lightRange = (byte) LightSensorRanges.LS_120Lux;
                     break;
                 case 2:
-                    if (!scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | 0x04);
-                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | 0x04);
+                    if (!scd.IsLightSelected) scd.SteConfigDatatoWrite[4] = (byte)(scd.SteConfigDatatoWrite[4] | (byte)SensorEnableMaskValue.LightSensorMask);
+                    scd.SteConfigDatatoWrite[30] = (byte)(scd.SteConfigDatatoWrite[30] | (byte)SensorEnableMaskValue.LightSensorMask);
                     lightRange = (byte) LightSensorRanges.LS_25Klux;
                     break;
 
             }
             // Example: light index 1 with accelerometer index 3 gives (LS_120Lux << 4) | 2.
-            scd.SteConfigDatatoWrite[5] = (byte)((lightRange << 4) | lightOdr);
+            scd.SteConfigDatatoWrite[5] = (byte)((lightRange << 4) | accelerometerOdr);
         }
 
         public void OnStartLogWarningCancelClick()
@@ -426,7 +425,7 @@ namespace Assets.Presentation.Controllers {
                             // factors set the full width for a full or partial memory, and
                             // ResetProgressBar toasts "Download complete" only when the width is
                             // exactly 100.
-                            if (scd.AvailableMemory == 720896f){
+                            if (scd.AvailableMemory == 720896){
                                 mProgressValueImage.transform.localScale += new Vector3(((scd.LogFileTransfer.CurrentPacketNumber- recordedPacketNumber) * 100f) / scd.LogFileTransfer.NumberOfPackets, 0, 0);
                             }
                             else{
@@ -541,15 +540,15 @@ namespace Assets.Presentation.Controllers {
 
 
             // Looked up again after conversion so the freshly written CSV is the one mailed.
-            var oldCsv = this.GetLatestCSV(directoryToSearch);
-            Debug.Log("LatestCSV Kvt:" + oldCsv);
-            if (oldCsv == null)
+            var latestCsv = this.GetLatestCSV(directoryToSearch);
+            Debug.Log("LatestCSV Kvt:" + latestCsv);
+            if (latestCsv == null)
             {
                 ToastMessage.ShowToast("Could not find csv file in app folder. Make sure you have not deleted them. Download some data using Logging function", 10);
                 return;
             }
             else{
-            this.DeviceHandler.SendMail(oldCsv.FullName);
+            this.DeviceHandler.SendMail(latestCsv.FullName);
             }
 
         }

@@ -142,6 +142,8 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float PI = (float)Math.PI;
+
         public static float Max(float a, float b) => Math.Max(a, b);
 
         public static float Min(float a, float b) => Math.Min(a, b);

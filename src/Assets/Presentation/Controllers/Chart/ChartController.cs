@@ -242,14 +242,13 @@ namespace Assets.Presentation.Controllers.Chart
             // enable / disable charts
             foreach (var chart in charts)
             {
-                // The flag holds "currently enabled", so without a force flag each series flips
-                // its state; a force flag sets it.
-                var disable = _dataSource.IsSensorEnabled(chart);
-                if ((disable && !forceEnabled) || forceDisabled)
+                // Without a force flag each series flips its state; a force flag sets it.
+                var isEnabled = _dataSource.IsSensorEnabled(chart);
+                if ((isEnabled && !forceEnabled) || forceDisabled)
                 {
                     disableChart(chart);
                 }
-                else if (!disable || forceEnabled)
+                else if (!isEnabled || forceEnabled)
                 {
                     enableChart(chart);
                 }
@@ -408,7 +407,7 @@ namespace Assets.Presentation.Controllers.Chart
                 {
                     return;
                 }
-                AddNewXdkDataPoint();
+                AddNewDataPoint();
                 RescaleAll(screenSize);
                 UpdateLabels();
             }
@@ -473,7 +472,7 @@ namespace Assets.Presentation.Controllers.Chart
         private void ResizeChartPanel()
         {
             var rt = transform.GetComponent<RectTransform>();
-            if ((UnityEngine.Object)rt != (UnityEngine.Object)null)
+            if (rt != null)
             {
                 // The panel's right inset depends on the board type (SCD side panel narrower); the
                 // chart then fills the parent from its anchored position.
@@ -559,29 +558,29 @@ namespace Assets.Presentation.Controllers.Chart
             _touchZeroPrevPos = touch.position;
         }
 
-        private void AddNewXdkDataPoint()
+        private void AddNewDataPoint()
         {
             var now = DateTime.Now - _pauseDuration;
             foreach (var chartSeries in _dataSource.Series)
             {
-                var newX = 0f;
+                var newY = 0f;
                 if (BluetoothDevice is Xdk)
                 {
-                    newX = chartSeries.CissDataSelector(BluetoothDevice as Xdk);
+                    newY = chartSeries.CissDataSelector(BluetoothDevice as Xdk);
                 }
                 else
                 {
-                    newX = chartSeries.ScdDataSelector(BluetoothDevice as SCD);
+                    newY = chartSeries.ScdDataSelector(BluetoothDevice as SCD);
                 }
                 // X is seconds since the measurement start with paused time removed.
-                var newPoint = new Vector2((float)(now - _globalMeasurmentStart).TotalSeconds, newX);
+                var newPoint = new Vector2((float)(now - _globalMeasurmentStart).TotalSeconds, newY);
 
                 var lastDataPoint = chartSeries.SeriesData.LastOrDefault();
                 var updatedLastPoint = false;
                 // A reading within the series' Sensitivity of the last one replaces the last point
                 // instead of adding one, but only if a point was added in the past second. Steady
                 // signals still gain a point about once a second.
-                if (chartSeries.SeriesData.Count > 2 && Mathf.Abs(lastDataPoint.y - newX) < chartSeries.Sensitivity)
+                if (chartSeries.SeriesData.Count > 2 && Mathf.Abs(lastDataPoint.y - newY) < chartSeries.Sensitivity)
                 {
                     if (DateTime.Now.AddSeconds(-1) < chartSeries.LastSeriesPoint)
                     {
@@ -636,7 +635,7 @@ namespace Assets.Presentation.Controllers.Chart
                     $"{dev.Environment.Pressure.Min} {dev.Environment.Pressure.Unit}{Environment.NewLine}{dev.Environment.Pressure.Max} {dev.Environment.Pressure.Unit}{Environment.NewLine}{dev.Environment.Pressure.Value} {dev.Environment.Pressure.Unit}{Environment.NewLine}";
 
                 GameObject.Find("MagnetometerValueText").GetComponent<Text>().text =
-                    $"{dev.MagnetometerSensor.XAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.YAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.ZAxis.Value}{Environment.NewLine}{new Vector3((float)dev.MagnetometerSensor.XAxis.Value, (float)dev.MagnetometerSensor.YAxis.Value, (float)dev.MagnetometerSensor.ZAxis.Value).magnitude}{Environment.NewLine}";
+                    $"{dev.MagnetometerSensor.XAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.YAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.ZAxis.Value}{Environment.NewLine}{new Vector3(dev.MagnetometerSensor.XAxis.Value, dev.MagnetometerSensor.YAxis.Value, dev.MagnetometerSensor.ZAxis.Value).magnitude}{Environment.NewLine}";
 
                 GameObject.Find("LightValueText").GetComponent<Text>().text =
                     $"{dev.LightSensor.Lux.Min} {dev.LightSensor.Lux.Unit}{Environment.NewLine}{dev.LightSensor.Lux.Max} {dev.LightSensor.Lux.Unit}{Environment.NewLine}{dev.LightSensor.Lux.Value} {dev.LightSensor.Lux.Unit}{Environment.NewLine}";
@@ -660,7 +659,7 @@ namespace Assets.Presentation.Controllers.Chart
                     $"{dev.TemperatureSensor.Celsius.Min} {dev.TemperatureSensor.Celsius.Unit}{Environment.NewLine}{dev.TemperatureSensor.Celsius.Max} {dev.TemperatureSensor.Celsius.Unit}{Environment.NewLine}{dev.TemperatureSensor.Celsius.Value} {dev.TemperatureSensor.Celsius.Unit}{Environment.NewLine}";
 
                 GameObject.Find("MagnetometerValueText").GetComponent<Text>().text =
-                    $"{dev.MagnetometerSensor.XAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.YAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.ZAxis.Value}{Environment.NewLine}{new Vector3((float)dev.MagnetometerSensor.XAxis.Value, (float)dev.MagnetometerSensor.YAxis.Value, (float)dev.MagnetometerSensor.ZAxis.Value).magnitude}{Environment.NewLine}";
+                    $"{dev.MagnetometerSensor.XAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.YAxis.Value}{Environment.NewLine}{dev.MagnetometerSensor.ZAxis.Value}{Environment.NewLine}{new Vector3(dev.MagnetometerSensor.XAxis.Value, dev.MagnetometerSensor.YAxis.Value, dev.MagnetometerSensor.ZAxis.Value).magnitude}{Environment.NewLine}";
 
                 GameObject.Find("LightValueText").GetComponent<Text>().text =
                     $"{dev.LightSensor.Lux.Min} {dev.LightSensor.Lux.Unit}{Environment.NewLine}{dev.LightSensor.Lux.Max} {dev.LightSensor.Lux.Unit}{Environment.NewLine}{dev.LightSensor.Lux.Value} {dev.LightSensor.Lux.Unit}{Environment.NewLine}";
@@ -779,7 +778,7 @@ namespace Assets.Presentation.Controllers.Chart
                     // rotated by the segment angle in degrees around its local position at
                     // scaled1.
                     series.Lines[l].rectTransform.localRotation = Quaternion.Euler(
-                        0, 0, Mathf.Atan2(scaled2.y - scaled1.y, scaled2.x - scaled1.x) * 180 / 3.1415927f);
+                        0, 0, Mathf.Atan2(scaled2.y - scaled1.y, scaled2.x - scaled1.x) * 180 / Mathf.PI);
                     line.enabled = true;
 
                     series.Dots[l].enabled = true;

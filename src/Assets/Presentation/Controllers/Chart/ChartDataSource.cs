@@ -55,9 +55,9 @@ namespace Assets.Presentation.Controllers.Chart
         /// </summary>
         public void Initialize()
         {
-            foreach (var chartSensorType in Enum.GetValues(typeof(ChartSensorType)))
+            foreach (ChartSensorType chartSensorType in Enum.GetValues(typeof(ChartSensorType)))
             {
-                // Concatenating the boxed enum value gives its name, not its number.
+                // Concatenating the enum value gives its name, not its number.
                 var sensorName = chartSensorType + "ChartSelection";
 
                 var selector = GameObject.Find(sensorName);
@@ -67,37 +67,37 @@ namespace Assets.Presentation.Controllers.Chart
                 }
 
                 var image = selector.GetComponent<Image>();
-                _selectionIndicators[(ChartSensorType)chartSensorType] = image;
+                _selectionIndicators[chartSensorType] = image;
 
                 // Once a selection object is found, the matching header, value and unit Text
                 // objects must also exist. A missing one makes Find return null and GetComponent
                 // throw.
-                switch ((ChartSensorType) chartSensorType)
+                switch (chartSensorType)
                 {
                     case ChartSensorType.Humidity:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("HygrometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("HygrometerValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("HygrometerUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("HygrometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("HygrometerValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("HygrometerUnitsText").GetComponent<Text>();
                         break;
                     case ChartSensorType.Light:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("LightHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("LightValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("LightUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("LightHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("LightValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("LightUnitsText").GetComponent<Text>();
                         break;
                     case ChartSensorType.Magnetometer:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("MagnetometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("MagnetometerValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("MagnetometerUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("MagnetometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("MagnetometerValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("MagnetometerUnitsText").GetComponent<Text>();
                         break;
                     case ChartSensorType.Pressure:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("ManometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("ManometerValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("ManometerUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("ManometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("ManometerValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("ManometerUnitsText").GetComponent<Text>();
                         break;
                     case ChartSensorType.Temperature:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("ThermometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("ThermometerValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("ThermometerUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("ThermometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("ThermometerValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("ThermometerUnitsText").GetComponent<Text>();
                         break;
                     // All six accelerometer types, axes and variances alike, map to one shared set
                     // of accelerometer labels. Enabling or disabling the labels for any one of
@@ -108,22 +108,22 @@ namespace Assets.Presentation.Controllers.Chart
                     case ChartSensorType.AccelerometerVarianceX:
                     case ChartSensorType.AccelerometerVarianceY:
                     case ChartSensorType.AccelerometerVarianceZ:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("AccelerometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("AccelerometerValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("AccelerometerUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("AccelerometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("AccelerometerValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("AccelerometerUnitsText").GetComponent<Text>();
                         break;
                     // The three gyro axes likewise share one set of gyro labels.
                     case ChartSensorType.GyroX:
                     case ChartSensorType.GyroY:
                     case ChartSensorType.GyroZ:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("GyrometerHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("GyroValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("GyroUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("GyrometerHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("GyroValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("GyroUnitsText").GetComponent<Text>();
                         break;
                     case ChartSensorType.Noise:
-                        _selectionHeaders[(ChartSensorType)chartSensorType] = GameObject.Find("NoiseHeaderText").GetComponent<Text>();
-                        _selectionValues[(ChartSensorType)chartSensorType] = GameObject.Find("NoiseValueText").GetComponent<Text>();
-                        _selectionUnits[(ChartSensorType)chartSensorType] = GameObject.Find("NoiseUnitsText").GetComponent<Text>();
+                        _selectionHeaders[chartSensorType] = GameObject.Find("NoiseHeaderText").GetComponent<Text>();
+                        _selectionValues[chartSensorType] = GameObject.Find("NoiseValueText").GetComponent<Text>();
+                        _selectionUnits[chartSensorType] = GameObject.Find("NoiseUnitsText").GetComponent<Text>();
                         break;
                 }
             }
@@ -245,8 +245,7 @@ namespace Assets.Presentation.Controllers.Chart
                             var x = xdk.MagnetometerSensor.XAxis.Value;
                             var y = xdk.MagnetometerSensor.YAxis.Value;
                             var z = xdk.MagnetometerSensor.ZAxis.Value;
-                            var magnitude = new Vector3((float) x, (float) y, (float) z).magnitude;
-                            return magnitude;
+                            return new Vector3(x, y, z).magnitude;
                         },
                         CissMinSelector = xdk => xdk.MagnetometerSensor.Resistance.Min,
                         CissMaxSelector = xdk => xdk.MagnetometerSensor.Resistance.Max,
@@ -479,8 +478,7 @@ namespace Assets.Presentation.Controllers.Chart
                             var x = scd.MagnetometerSensor.XAxis.Value;
                             var y = scd.MagnetometerSensor.YAxis.Value;
                             var z = scd.MagnetometerSensor.ZAxis.Value;
-                            var magnitude = new Vector3((float)x, (float)y, (float)z).magnitude;
-                            return magnitude;
+                            return new Vector3(x, y, z).magnitude;
                         },
                         ScdMinSelector = scd => scd.MagnetometerSensor.Resistance.Min,
                         ScdMaxSelector = scd => scd.MagnetometerSensor.Resistance.Max,

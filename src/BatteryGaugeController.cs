@@ -13,7 +13,7 @@ public class BatteryGaugeController : MultiValueGaugeController<short>
     protected override Func<BluetoothLeDevice, SensorValue<short>> SensorSelector
     {
         // Devices that are not an Xdk yield a null sensor rather than a cast failure.
-        get { return xdk => ((xdk is Xdk ? (xdk as Xdk).BatteryStatus : null));}
+        get { return device => device is Xdk ? (device as Xdk).BatteryStatus : null; }
     }
 
     protected override String GaugeTextWithUnit()
@@ -24,7 +24,7 @@ public class BatteryGaugeController : MultiValueGaugeController<short>
         }
 
         // The raw value is shown directly as a percentage, e.g. 87 becomes "87%".
-        return String.Format("{0}%", SensorSelector((BluetoothDevice as Xdk)).Value);
+        return String.Format("{0}%", SensorSelector(BluetoothDevice as Xdk).Value);
     }
 
     protected override float ScaleValue(SensorValue<short> sensorValue)

@@ -31,10 +31,10 @@ namespace Assets.Utils
             return BitConverter.GetBytes((int)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds);
         }
 
-        public static void UpdateButtonColor(Button _button, bool isButtonEnaled, bool isThresholdViolated = false)
+        public static void UpdateButtonColor(Button _button, bool isButtonEnabled, bool isThresholdViolated = false)
         {
             ColorBlock colorBlock = _button.colors;
-            if (isButtonEnaled)
+            if (isButtonEnabled)
             {
                 colorBlock.highlightedColor = Constants.EnabledColor;
                 colorBlock.disabledColor = colorBlock.normalColor = Constants.EnabledColor;

@@ -47,7 +47,7 @@ namespace Assets.Presentation.Controllers
                 // enabled on this Text component. Three line breaks separate the block from the
                 // imprint text above it.
                 textComponent.text += Environment.NewLine + Environment.NewLine + Environment.NewLine + "<size=24>Acknowledgments:</size>"
-                                    + Environment.NewLine + "<size=20>Android Support Library V4</size>" + Environment.NewLine + "<size=18>" + Apachache2point0LicenseContent + "</size>";
+                                    + Environment.NewLine + "<size=20>Android Support Library V4</size>" + Environment.NewLine + "<size=18>" + Apache2point0LicenseContent + "</size>";
             }
         }
 
@@ -57,7 +57,7 @@ namespace Assets.Presentation.Controllers
         /// part of the displayed text. The leading NewLine starts the licence on its own line below
         /// its heading.
         /// </summary>
-        private static string Apachache2point0LicenseContent = Environment.NewLine +
+        private static string Apache2point0LicenseContent = Environment.NewLine +
         "	                                 Apache License	" + Environment.NewLine +
         "	                           Version 2.0, January 2004	" + Environment.NewLine +
         "	                        http://www.apache.org/licenses/	" + Environment.NewLine +

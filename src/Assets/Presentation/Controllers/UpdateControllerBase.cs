@@ -24,9 +24,9 @@ namespace Assets.Presentation.Controllers
 
         public abstract void UpdateStatus();
         
-        public void UpdateBluetoothDevice(BluetoothLeDevice upadtedBluetoothDevice)
+        public void UpdateBluetoothDevice(BluetoothLeDevice updatedBluetoothDevice)
         {
-            _bluetoothDevice = upadtedBluetoothDevice;
+            _bluetoothDevice = updatedBluetoothDevice;
         }
     }
 }

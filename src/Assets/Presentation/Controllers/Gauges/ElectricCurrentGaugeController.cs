@@ -16,7 +16,7 @@ namespace Assets.Presentation.Controllers.Gauges
 
         protected override Func<BluetoothLeDevice, SensorValue<int>> SensorSelector
         {
-            get { return xda => (xda as Xdk).ElectricCurrentSensor.Potential; }
+            get { return device => (device as Xdk).ElectricCurrentSensor.Potential; }
         }
 
         protected override String GaugeTextWithUnit()

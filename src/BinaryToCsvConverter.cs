@@ -260,10 +260,10 @@ public class BinaryToCsvConverter
     ///</Summary>
     private void ParseMagneto(byte sensorTypeByte, byte[] dataToParse)
     {
-        var timstamp = GetTimeStamp(sensorTypeByte, dataToParse[0], dataToParse[1], dataToParse[2]);
+        var timeStamp = GetTimeStamp(sensorTypeByte, dataToParse[0], dataToParse[1], dataToParse[2]);
         // Each axis is divided by 16 with integer division, truncating toward zero, so -33 gives
         // -2.
-        outPutFileContent.AppendLine("Magnetometer," + timstamp + ",," + BitConverter.ToInt16(dataToParse, 3)/16 + "," + BitConverter.ToInt16(dataToParse, 5)/16 + "," + BitConverter.ToInt16(dataToParse, 7)/16);
+        outPutFileContent.AppendLine("Magnetometer," + timeStamp + ",," + BitConverter.ToInt16(dataToParse, 3)/16 + "," + BitConverter.ToInt16(dataToParse, 5)/16 + "," + BitConverter.ToInt16(dataToParse, 7)/16);
     }
 
     ///<Summary>
@@ -297,8 +297,7 @@ public class BinaryToCsvConverter
     {
         // 24-bit value: byte0's high nibble gives bits 0-3, byte1 bits 4-11, byte2 bits 12-19 and
         // byte3's low nibble bits 20-23. A5 34 12 07 gives 0x71234A.
-        int timeStamp = (((byte3 & 0x0F) << 24) | (byte2 << 16) | (byte1 << 8) | (byte0 & 0xF0)) >> 4;
-        return timeStamp;
+        return (((byte3 & 0x0F) << 24) | (byte2 << 16) | (byte1 << 8) | (byte0 & 0xF0)) >> 4;
     }
 
     private int GetAccelLength(byte byte0, byte byte1)

@@ -115,7 +115,7 @@ public class LiveRecordController : MonoBehaviour
                 {
                     // Only the length of the magnetic field vector is logged, not its three axes.
                     // For example, axes (3, 4, 0) are logged as 5.
-                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
+                    data.Magnetometer = new Vector3(device.MagnetometerSensor.XAxis.Value, device.MagnetometerSensor.YAxis.Value, device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -164,7 +164,7 @@ public class LiveRecordController : MonoBehaviour
 
                 if (device.IsMagnetoMeterSelected)
                 {
-                    data.Magnetometer = new Vector3((float)device.MagnetometerSensor.XAxis.Value, (float)device.MagnetometerSensor.YAxis.Value, (float)device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
+                    data.Magnetometer = new Vector3(device.MagnetometerSensor.XAxis.Value, device.MagnetometerSensor.YAxis.Value, device.MagnetometerSensor.ZAxis.Value).magnitude.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {

@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Assets.Presentation.Controllers
 {
     /// <summary>
-    /// It adds and handles all the 3dModel controllers that will video the 
-    /// information received frpm the device and update the sprites based on them.
+    /// It adds and handles all the 3dModel controllers that show the
+    /// information received from the device and update the sprites based on them.
     /// </summary>
     public class Xdk3DModelController : UpdateControllerBase
     {
@@ -83,16 +83,12 @@ namespace Assets.Presentation.Controllers
             {
                 // LED objects are named Led0 to Led2 with indices 0 to 2, while the buttons below
                 // are numbered from 1.
-                var controller = new LedController(_bluetoothDevice, string.Format("Led{0}", i), i);
-                _controllers.Add(controller);
+                _controllers.Add(new LedController(_bluetoothDevice, string.Format("Led{0}", i), i));
             }
 
             //buttons
-            var btnController = new ButtonController(_bluetoothDevice, "Button1", 1);
-            _controllers.Add(btnController);
-
-            btnController = new ButtonController(_bluetoothDevice, "Button2", 2);
-            _controllers.Add(btnController);
+            _controllers.Add(new ButtonController(_bluetoothDevice, "Button1", 1));
+            _controllers.Add(new ButtonController(_bluetoothDevice, "Button2", 2));
         }
 
         public void UpdateControllersBluetoothDevice(BluetoothLeDevice newDevice)

@@ -31,7 +31,7 @@ namespace Assets.Presentation.Controllers.Gauges
             var limited = val.Limit(min, max);
             // Clamps val to [min, max] and floors onto 0..scaleMax. For example, 50 in 0..100 with
             // 5 sprites gives floor(50 * 4 / 100) = 2.
-            return Mathf.FloorToInt(1.0f * (limited - min) * scaleMax / (max - min));
+            return Mathf.FloorToInt((limited - min) * scaleMax / (max - min));
         }
     }
 }
